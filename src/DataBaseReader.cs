@@ -372,8 +372,8 @@ namespace SellaVia.DataBase
         }
 
         /// <summary>
-        /// Returns null when an error is swallowed. Unless KeepOpen is set, the finally block
-        /// closes the connection before the caller reads the returned reader.
+        /// Returns null when an error is swallowed. Unless KeepOpen is set, the connection is closed
+        /// when the caller closes the returned reader.
         /// </summary>
         public IDataReader Query(Action<IDbCommand> commandSetupCallback)
         {
@@ -389,7 +389,7 @@ namespace SellaVia.DataBase
                 var cmd = conn.CreateCommand();
                 commandSetupCallback(cmd);
 
-                data = cmd.ExecuteReader();
+                data = cmd.ExecuteReader(keepOpen ? CommandBehavior.Default : CommandBehavior.CloseConnection);
             }
             catch (Exception e)
             {
@@ -401,7 +401,7 @@ namespace SellaVia.DataBase
             }
             finally
             {
-                if (!keepOpen)
+                if (!keepOpen && data == null)
                     conn.Close();
             }
             return data;

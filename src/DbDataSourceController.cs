@@ -95,7 +95,7 @@ namespace SellaVia.DataBase
 
                 commandSetupCallback(cmd);
 
-                data = cmd.ExecuteReader();
+                data = cmd.ExecuteReader(this.KeepOpen ? CommandBehavior.Default : CommandBehavior.CloseConnection);
             }
             catch (Exception e)
             {
@@ -105,9 +105,9 @@ namespace SellaVia.DataBase
             }
             finally
             {
-                // Unless KeepOpen is set, the source is closed before the caller reads the
-                // returned reader.
-                if (!this.KeepOpen)
+                // Unless KeepOpen is set, the reader closes the source when the caller closes it;
+                // without a reader the source is closed here.
+                if (!this.KeepOpen && data == null)
                     m_source.Close();
             }
 

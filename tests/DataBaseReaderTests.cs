@@ -87,6 +87,34 @@ namespace DataBase.Tests
             Assert.Equal(0, db.readID("Artikel", "Preis IS NULL"));
         }
 
+        private static int Count(IDataReader reader)
+        {
+            int rows = 0;
+            while (reader.Read())
+                rows++;
+            reader.Close();
+            return rows;
+        }
+
+        [Fact]
+        public void QueryReadsAllRowsAndClosesConnectionWithReader()
+        {
+            DataBaseReader db = new DataBaseReader(m_file, DataBaseTypes.ACCESS);
+            Assert.Equal(3, Count(db.Query("SELECT Name FROM Artikel")));
+            Assert.False(db.Close());
+
+            Assert.Equal(2, Count(db.Query(cmd =>
+            {
+                cmd.CommandText = "SELECT Name FROM Artikel WHERE Preis < ?";
+                AddParameter(cmd, 100.0);
+            })));
+            Assert.False(db.Close());
+
+            db.KeepOpen = true;
+            Assert.Equal(3, Count(db.Query("SELECT Name FROM Artikel")));
+            Assert.True(db.Close());
+        }
+
         [Fact]
         public void ErrorsAreLoggedAndSwallowedUnlessThrowException()
         {
