@@ -10,7 +10,7 @@ namespace SellaVia.DataBase
     /// Verwendung muss bedacht werden, zukünftig sind diese Controller-Klassen weder sinnvoll noch notwendig und würde die Architektur
     /// unnötig verkomplizieren.
     /// </remarks>
-    internal class DbDataSourceController : IDataSource, IDataSourceReader, IDataSourceWriter
+    public class DbDataSourceController : IDataSource, IDataSourceReader, IDataSourceWriter
     {
         /// <summary>
         /// Connection state and both flags live on the wrapped source, so all controllers over one

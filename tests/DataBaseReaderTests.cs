@@ -87,15 +87,6 @@ namespace DataBase.Tests
             Assert.Equal(0, db.readID("Artikel", "Preis IS NULL"));
         }
 
-        private static int Count(IDataReader reader)
-        {
-            int rows = 0;
-            while (reader.Read())
-                rows++;
-            reader.Close();
-            return rows;
-        }
-
         [Fact]
         public void QueryReadsAllRowsAndClosesConnectionWithReader()
         {

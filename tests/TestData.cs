@@ -45,6 +45,15 @@ namespace DataBase.Tests
             });
         }
 
+        protected static int Count(IDataReader reader)
+        {
+            int rows = 0;
+            while (reader.Read())
+                rows++;
+            reader.Close();
+            return rows;
+        }
+
         protected static void AddParameter(IDbCommand cmd, object value)
         {
             IDbDataParameter parameter = cmd.CreateParameter();
