@@ -29,7 +29,7 @@ namespace SellaVia.DataBase
 
 
         //Connection
-        private OleDbConnection conn = null;
+        private OleDbConnection conn = new OleDbConnection();
 
         /// <summary>
         /// throwExceptions is assigned before init runs, so a failure while building the connection

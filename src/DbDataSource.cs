@@ -128,9 +128,9 @@ namespace SellaVia.DataBase
         /// </summary>
         public void Close()
         {
-            // Closes only when the state is exactly Open. A second call, or a call on a connection
-            // in any other state, does nothing.
-            if(IsOpen())
+            // Closes when the state is Open or Broken, so that a broken connection can be opened
+            // again. A second call, or a call on a connection in any other state, does nothing.
+            if(IsOpen() || State == ConnectionState.Broken)
                 m_connection.Close();
         }
 

@@ -137,11 +137,12 @@ namespace SellaVia.DataBase
             {
                 m_source.Open();
 
-                var cmd = m_source.CreateCommand();
+                using (var cmd = m_source.CreateCommand())
+                {
+                    commandSetupCallback(cmd);
 
-                commandSetupCallback(cmd);
-
-                changes = cmd.ExecuteNonQuery();
+                    changes = cmd.ExecuteNonQuery();
+                }
             }
             catch (Exception e)
             {

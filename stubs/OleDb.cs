@@ -15,6 +15,19 @@ namespace System.Data.OleDb
     /// </summary>
     public class OleDbConnection : SqliteConnection
     {
+        public OleDbConnection()
+        {
+        }
+
+        // As OLE DB does, a connection without a connection string refuses to open; SQLite would
+        // open a temporary database.
+        public override void Open()
+        {
+            if (string.IsNullOrEmpty(ConnectionString))
+                throw new InvalidOperationException("The ConnectionString property has not been initialized.");
+            base.Open();
+        }
+
         public OleDbConnection(string connectionString) :
             base(ToSqlite(connectionString))
         {
