@@ -153,7 +153,7 @@ namespace SellaVia.DataBase
         {
             // Example: path "C:\db.mdb" and exProperties "Mode=Read" give
             // "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\db.mdb;Mode=Read".
-            return connectionString0 + path + ";" + exProperties;
+            return connectionString0 + path + connectionString1 + exProperties;
         }
 
 
