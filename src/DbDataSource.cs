@@ -172,7 +172,7 @@ namespace SellaVia.DataBase
         public bool IsOpen()
         {
             // Only the exact state Open counts as open.
-            return object.Equals(State, ConnectionState.Open);
+            return State == ConnectionState.Open;
         }
     }
 }
